@@ -1,0 +1,11 @@
+using System.Xml;
+
+namespace infoBot
+{
+    public interface IConfigurable
+    {
+        void CreateFromXML(XmlNode node);
+        void SaveToXML(XmlDocument doc, XmlNode node);
+        System.Windows.Forms.ToolStripMenuItem GenerateMenuItem();
+    }
+}
