@@ -38,6 +38,7 @@ namespace infoBot
                 {
                     RssPiece rss = new RssPiece(this);
                     rss.CreateFromXML(child);
+                    rss.SetHandlers(mgr.HandleRssDeleted, mgr.HandleRssAdded);
                     rsses.Add(rss);
                 }
                 else if (key == "title")

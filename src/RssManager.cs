@@ -24,6 +24,11 @@ namespace infoBot
                     RssGroup group = new RssGroup(this);
                     group.CreateFromXML(child);
                     groups.Add(group);
+                    foreach (RssPiece rss in group.rsses)
+                    {
+                        if (rss.chkflg)
+                            HandleRssAdded(group, rss);
+                    }
                 }
             }
         }
@@ -48,12 +53,37 @@ namespace infoBot
             return menu;
         }
 
+        private static string Prefix(RssGroup group, RssPiece rss)
+        {
+            return group.name + "/" + rss.name + ": ";
+        }
+
         public void HandleRssAdded(RssGroup group, RssPiece rss)
         {
+            string prefix = Prefix(group, rss);
+            try
+            {
+                var doc = new XmlDocument();
+                doc.Load(rss.link);
+                foreach (XmlNode item in doc.SelectNodes("rss/channel/item"))
+                {
+                    list.Items.Add(prefix + item["title"].InnerText);
+                }
+            }
+            catch (Exception e)
+            {
+                list.Items.Add(prefix + e.Message);
+            }
         }
 
         public void HandleRssDeleted(RssPiece rss)
         {
+            string prefix = Prefix(rss.group, rss);
+            for (int i = list.Items.Count - 1; i >= 0; i--)
+            {
+                if (((string)list.Items[i]).StartsWith(prefix))
+                    list.Items.RemoveAt(i);
+            }
         }
     }
 }
