@@ -108,9 +108,9 @@ namespace infoBot
             else
             {
                 string pre = head.Substring(0, pos),
-                                p = head.Substring(pos + 1, head.Length - pos - 1);
+                                post = head.Substring(pos + 1, head.Length - pos - 1);
 
-                return pre + name + p;
+                return pre + name + post;
             }
         }
 
